@@ -571,6 +571,7 @@ public class SCharacter : MonoBehaviour
 		// to the platform just landed on.
 		BLevelManager.instance.m_objectPole = m_currentObstacleStepped.gameObject;
 		BLevelManager.instance.SpawnNext();
+		ScoreRoutine();
 
 		LeanTween.scale(m_spriteChar.gameObject, new Vector3(1.2f, 0.5f, 1f), 0.2f).setEase(LeanTweenType.easeInOutCubic).setOnComplete(SnapBack);
 

@@ -20,6 +20,7 @@ public class ZenneRoMgr : Singleton<ZenneRoMgr> {
 
     void Awake() {
         Application.targetFrameRate = OGConstant.GameFps;
+        InitPlugins();
     }
 
     /// <summary>
