@@ -291,7 +291,7 @@ public class SCharacter : MonoBehaviour
 		if(m_eState == SGAME_STATE.JUMPING)
 			return;
 
-		LeanTween.delayedCall(0.1f, BlinkRoutine);
+		LeanTween.delayedCall(m_spriteChar.gameObject, 0.1f, BlinkRoutine);
 		
 		m_spriteChar.sprite = m_listSprite[3];
 	}
@@ -305,7 +305,7 @@ public class SCharacter : MonoBehaviour
 		if(m_eState == SGAME_STATE.JUMPING)
 			return;
 
-		LeanTween.delayedCall(Random.Range(0.5f, 2.5f), Blink);
+		LeanTween.delayedCall(m_spriteChar.gameObject, Random.Range(0.5f, 2.5f), Blink);
 		
 		m_spriteChar.sprite = m_listSprite[0];
 	}

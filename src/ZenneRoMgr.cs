@@ -445,12 +445,12 @@ public class ZenneRoMgr : Singleton<ZenneRoMgr> {
 
         // CrossSell - so that Full Ad will not be popup in every Scene
         if (OG.Stats.AppTimeInSeconds >= (Debug.isDebugBuild ? 10 : OG.Remote.Config.OGCrossSellShowFirstFullAdAfterXSeconds)) {
-            isShowingCrossSellInHomeScene = true;
             OG.CrossSell.ShowFullAdIfLongerThan(Debug.isDebugBuild ? 5 : OG.Remote.Config.OGCrossSellFullAdPopupIntervalInSeconds);
         }
     }
 
     void OnCrossSellAdPopup() {
+        isShowingCrossSellInHomeScene = true;
         Singleton<OGMmediaAd>.Instance.HideBannerAd();
     }
 
@@ -589,7 +589,8 @@ public class ZenneRoMgr : Singleton<ZenneRoMgr> {
     // 1) Instantiate a Prefab into Scene
     // 2) This Game Object will be grouped under this class's Game Object with ZenneRoMgr.OGTechnologiesGameObjectName name. If the Game Object doesn't exist, will create a new Game Object under Scene root.
     public GameObject InstantiatePrefab(string prefabName) {
-        var ogObj = Instantiate(Resources.Load(prefabName)) as GameObject;
+        var prefab = Resources.Load(prefabName);
+        var ogObj = prefab == null ? null : Instantiate(prefab) as GameObject;
         if (ogObj == null) {
             Debug.LogErrorFormat("[ OGUtil ] Failed to instantiate prefab ({0}), kindly check {0} exist in Resources folder.", prefabName);
             return null;

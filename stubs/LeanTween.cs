@@ -69,6 +69,8 @@ public class LeanTween : MonoBehaviour
 
 	public static LTDescr delayedCall(float time, Action callback) => Add(null, time, p => { }).setOnComplete(callback);
 
+	public static LTDescr delayedCall(GameObject target, float time, Action callback) => Add(target, time, p => { }).setOnComplete(callback);
+
 	static LTDescr Add(GameObject target, float time, Action<float> apply)
 	{
 		if (!s_driver)
