@@ -67,7 +67,7 @@ public class LeanTween : MonoBehaviour
 		return Add(target, time, p => target.transform.localPosition = from + new Vector3(dx, dy, 0f) * p);
 	}
 
-	public static LTDescr delayedCall(float time, Action callback) => Add(null, time, p => { }).setOnComplete(callback);
+	public static LTDescr delayedCall(float time, Action callback) => delayedCall(null, time, callback);
 
 	public static LTDescr delayedCall(GameObject target, float time, Action callback) => Add(target, time, p => { }).setOnComplete(callback);
 
