@@ -144,7 +144,7 @@ public class SCharacter : MonoBehaviour
 
 		// On the home screen, touch input reaches the game only through the button handler in
 		// SGameScene.
-		if ((int)m_eState == (int)SGAME_STATE.HOME)
+		if (m_eState == SGAME_STATE.HOME)
 			return;
 
 		for(int i = 0; i < Singleton<OInputMgr>.Instance.getTouchCount(); i++)
@@ -830,7 +830,7 @@ public class SCharacter : MonoBehaviour
 		{
 			Collider2D temp = coll.collider;
 			Vector3 spikePos = coll.contacts[0].point;
-			Vector3 groundPos = (Vector3)temp.bounds.center;
+			Vector3 groundPos = temp.bounds.center;
 
 			// Scores only when the contact point is above the collider's centre, so a side hit
 			// does not count as a landing.
@@ -886,7 +886,7 @@ public class SCharacter : MonoBehaviour
 			{
 				// Any collision other than a scoring landing makes the character ready to charge
 				// again, except on the home screen or after death.
-				if ((int)m_eState == (int)SGAME_STATE.HOME || m_eState == SGAME_STATE.DIE)
+				if (m_eState == SGAME_STATE.HOME || m_eState == SGAME_STATE.DIE)
 				{
 				}
 				else
@@ -897,7 +897,7 @@ public class SCharacter : MonoBehaviour
 		}
 		else
 		{
-			if ((int)m_eState == (int)SGAME_STATE.HOME || m_eState == SGAME_STATE.DIE)
+			if (m_eState == SGAME_STATE.HOME || m_eState == SGAME_STATE.DIE)
 			{
 			}
 			else

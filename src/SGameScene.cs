@@ -17,7 +17,7 @@ public class SGameScene : OGGameScene
 	public override void OnButtonDown(OGButton btn)
 	{
 		// Only the home screen uses this path; during play, input is read in SCharacter.Update.
-		if ((int)SCharacter.instance.m_eState != (int)SGAME_STATE.HOME)
+		if (SCharacter.instance.m_eState != SGAME_STATE.HOME)
 			return;
 
 		SCharacter.instance.JumpDown();
