@@ -597,12 +597,6 @@ public class SCharacter : MonoBehaviour
 				{
 					m_listBackground[bgIndex - 1].SetActive(false);
 				}
-
-				int x = m_currentScore / 5;
-				if (x >= m_listColor.Count - 1)
-				{
-					x = m_listColor.Count - 1;
-				}
 			}
 		}
 		#endregion
@@ -828,14 +822,12 @@ public class SCharacter : MonoBehaviour
 
 		if (coll.gameObject.tag == "ObstacleLive")
 		{
-			Collider2D temp = coll.collider;
-			Vector3 spikePos = coll.contacts[0].point;
-			Vector3 groundPos = temp.bounds.center;
+			Vector3 contactPos = coll.contacts[0].point;
+			Vector3 colliderCenter = coll.collider.bounds.center;
 
 			// Scores only when the contact point is above the collider's centre, so a side hit
 			// does not count as a landing.
-			bool result = (spikePos.y > groundPos.y);
-			if (result && !(scriptObstacle.m_hasLanded))
+			if (contactPos.y > colliderCenter.y && !(scriptObstacle.m_hasLanded))
 			{
 				Score();
 
