@@ -28,8 +28,8 @@ public class BLevelManager : MonoBehaviour
 	/// </summary>
 	public void Reset()
 	{
-		foreach(GameObject z in m_listSpawned)
-			Destroy(z);
+		foreach(GameObject platform in m_listSpawned)
+			Destroy(platform);
 		m_listSpawned.Clear();
 
 		LeanTween.cancel(m_obstacleMain.gameObject);

@@ -246,13 +246,13 @@ public class SCharacter : MonoBehaviour
 		m_eState = SGAME_STATE.HOME;
 
 		int i = 0;
-		foreach(GameObject z in m_listBackground)
+		foreach(GameObject background in m_listBackground)
 		{
 			// The score was cleared above, so only index 0 ends up active.
 			if(i == m_currentScore / 5)
-				z.SetActive(true);
+				background.SetActive(true);
 			else
-				z.SetActive(false);
+				background.SetActive(false);
 
 			i++;
 		}
@@ -376,54 +376,54 @@ public class SCharacter : MonoBehaviour
 		Singleton<OGDatastore>.Instance.SaveAllModelsToDisk();
 
 		// The index must be within the skin list.
-		CharacterSkin temp = m_listCharacterSkins[index];
+		CharacterSkin selectedSkin = m_listCharacterSkins[index];
 
 		// Sprite slots used elsewhere: 0 idle, 1 charge, 2 die, 3 blink.
-		m_listSprite[0] = temp.idle; 	// Default
-		m_listSprite[1] = temp.charge; 	// Charge
-		m_listSprite[2] = temp.die; 	// Die
-		m_listSprite[3] = temp.blink; 	// Blink
+		m_listSprite[0] = selectedSkin.idle; 	// Default
+		m_listSprite[1] = selectedSkin.charge; 	// Charge
+		m_listSprite[2] = selectedSkin.die; 	// Die
+		m_listSprite[3] = selectedSkin.blink; 	// Blink
 
-		m_spriteChar.sprite = temp.idle;
+		m_spriteChar.sprite = selectedSkin.idle;
 
-		m_objectDeathParticle.GetComponent<ParticleSystem>().startColor = temp.particleColor;
-		m_objectJumpParticle.GetComponent<ParticleSystem>().startColor = temp.particleColor;
+		m_objectDeathParticle.GetComponent<ParticleSystem>().startColor = selectedSkin.particleColor;
+		m_objectJumpParticle.GetComponent<ParticleSystem>().startColor = selectedSkin.particleColor;
 
-		m_objectDeathParticle.GetComponent<ParticleSystem>().GetComponent<Renderer>().material.mainTexture = temp.feathers;
-		m_objectJumpParticle.GetComponent<ParticleSystem>().GetComponent<Renderer>().material.mainTexture = temp.dottedTrail;
+		m_objectDeathParticle.GetComponent<ParticleSystem>().GetComponent<Renderer>().material.mainTexture = selectedSkin.feathers;
+		m_objectJumpParticle.GetComponent<ParticleSystem>().GetComponent<Renderer>().material.mainTexture = selectedSkin.dottedTrail;
 
 		// SFX
-		if(temp.sfxCharge)
-			m_audioCharge = temp.sfxCharge;
+		if(selectedSkin.sfxCharge)
+			m_audioCharge = selectedSkin.sfxCharge;
 		else
 			m_audioCharge = m_audioChargeDefault;
 
-		if(temp.sfxDie)
-			m_audioDie = temp.sfxDie;
+		if(selectedSkin.sfxDie)
+			m_audioDie = selectedSkin.sfxDie;
 		else
 			m_audioDie = m_audioDieDefault;
 
-		if(temp.sfxJump)
-			m_audioJump = temp.sfxJump;
+		if(selectedSkin.sfxJump)
+			m_audioJump = selectedSkin.sfxJump;
 		else
 			m_audioJump = m_audioJumpDefault;
 
-		if(temp.sfxLand)
-			m_audioScore = temp.sfxLand;
+		if(selectedSkin.sfxLand)
+			m_audioScore = selectedSkin.sfxLand;
 		else
 			m_audioScore = m_audioLandDefault;
 
 		// Deactivate all others
 
 		int i = 0;
-		foreach(CharacterSkin z in m_listCharacterSkins)
+		foreach(CharacterSkin skin in m_listCharacterSkins)
 		{
-			if(z.characterEquipment)
+			if(skin.characterEquipment)
 			{
 				if(i == index)
-					z.characterEquipment.SetActive(true);
+					skin.characterEquipment.SetActive(true);
 				else
-					z.characterEquipment.SetActive(false);
+					skin.characterEquipment.SetActive(false);
 			}
 
 			i++;
@@ -432,49 +432,49 @@ public class SCharacter : MonoBehaviour
 		if(willAssignColor)
 		{
 			// Environments stuff
-			if(temp.frameColor != new Color(0,0,0,0))
+			if(selectedSkin.frameColor != new Color(0,0,0,0))
 			{
-				foreach(Image z in m_listEnvironmentImage)
-					z.color = temp.frameColor;
-				foreach(SpriteRenderer s in m_listEnvironmentRenderer)
-					s.color = temp.frameColor;
+				foreach(Image image in m_listEnvironmentImage)
+					image.color = selectedSkin.frameColor;
+				foreach(SpriteRenderer spriteRenderer in m_listEnvironmentRenderer)
+					spriteRenderer.color = selectedSkin.frameColor;
 			}
 			else
 			{
-				foreach(Image z in m_listEnvironmentImage)
-					z.color = m_colorDefaultSpike;
-				foreach(SpriteRenderer s in m_listEnvironmentRenderer)
-					s.color = m_colorDefaultSpike;
+				foreach(Image image in m_listEnvironmentImage)
+					image.color = m_colorDefaultSpike;
+				foreach(SpriteRenderer spriteRenderer in m_listEnvironmentRenderer)
+					spriteRenderer.color = m_colorDefaultSpike;
 			}
 
 
-			if(temp.buttonColor != new Color(0,0,0,0))
+			if(selectedSkin.buttonColor != new Color(0,0,0,0))
 			{
-				foreach(Image z in m_listEnvironmentButtons)
-					z.color = temp.buttonColor;
-			}
-			else
-			{
-				foreach(Image z in m_listEnvironmentButtons)
-					z.color = m_colorButton;
-			}
-
-
-			if(temp.buttonIconColor != new Color(0,0,0,0))
-			{
-				foreach(Image z in m_listEnvironmentButtonsIcon)
-					z.color = temp.buttonIconColor;
+				foreach(Image image in m_listEnvironmentButtons)
+					image.color = selectedSkin.buttonColor;
 			}
 			else
 			{
-				foreach(Image z in m_listEnvironmentButtonsIcon)
-					z.color = m_colorButtonIcon;
+				foreach(Image image in m_listEnvironmentButtons)
+					image.color = m_colorButton;
 			}
 
 
-			if(temp.buttonColor != new Color(0,0,0,0))
+			if(selectedSkin.buttonIconColor != new Color(0,0,0,0))
 			{
-				m_textBestScoreColor.color = temp.buttonColor;
+				foreach(Image image in m_listEnvironmentButtonsIcon)
+					image.color = selectedSkin.buttonIconColor;
+			}
+			else
+			{
+				foreach(Image image in m_listEnvironmentButtonsIcon)
+					image.color = m_colorButtonIcon;
+			}
+
+
+			if(selectedSkin.buttonColor != new Color(0,0,0,0))
+			{
+				m_textBestScoreColor.color = selectedSkin.buttonColor;
 			}
 			else
 			{
@@ -485,13 +485,13 @@ public class SCharacter : MonoBehaviour
 		
 		// Platform text colour and platform sprite are set even when willAssignColor is false, so
 		// newly spawned platforms always follow the current skin.
-		if(temp.platformTextColor != new Color(0,0,0,0))
-			m_colorPlatformText = temp.platformTextColor;
+		if(selectedSkin.platformTextColor != new Color(0,0,0,0))
+			m_colorPlatformText = selectedSkin.platformTextColor;
 		else
 			m_colorPlatformText = m_colorDefaultPlatformText;
 
-		if(temp.spritePlatform)
-			m_spritePlatform = temp.spritePlatform;
+		if(selectedSkin.spritePlatform)
+			m_spritePlatform = selectedSkin.spritePlatform;
 		else
 			m_spritePlatform = m_spriteDefaultPlatform;
 		
@@ -606,25 +606,25 @@ public class SCharacter : MonoBehaviour
 		{
 			if(m_currentScore == 75)
 			{
-				int x = m_listColor.Count - 1;
-				m_cameraChanger.ChangeColor(m_listColor[x], 0.75f);
-				m_scoreBGChanger.ChangeColor(m_listColorBG[x], 5f);
+				int colorIndex = m_listColor.Count - 1;
+				m_cameraChanger.ChangeColor(m_listColor[colorIndex], 0.75f);
+				m_scoreBGChanger.ChangeColor(m_listColorBG[colorIndex], 5f);
 			}
 		}
 		else
 		{
 			if ((m_currentScore % 5 == 0))
 			{
-				// Clamped to the last colour; with 5 colours, a score of 35 gives x = 7, which
+				// Clamped to the last colour; with 5 colours, a score of 35 gives colorIndex = 7, which
 				// becomes 4. m_listColorBG must have at least as many entries.
-				int x = m_currentScore / 5;
-				if (x >= m_listColor.Count - 1)
+				int colorIndex = m_currentScore / 5;
+				if (colorIndex >= m_listColor.Count - 1)
 				{
-					x = m_listColor.Count - 1;
+					colorIndex = m_listColor.Count - 1;
 				}
 
-				m_cameraChanger.ChangeColor(m_listColor[x], 0.75f);
-				m_scoreBGChanger.ChangeColor(m_listColorBG[x], 2f);
+				m_cameraChanger.ChangeColor(m_listColor[colorIndex], 0.75f);
+				m_scoreBGChanger.ChangeColor(m_listColorBG[colorIndex], 2f);
 			}
 		}
 		#endregion
@@ -752,8 +752,8 @@ public class SCharacter : MonoBehaviour
 		m_textCurrencyScoreIndicator.gameObject.SetActive(true);
 		m_textCurrencyScoreIndicator.transform.localPosition = m_objectCandy.transform.localPosition + new Vector3(1f, 0f, 0f);
 		m_textCurrencyScoreIndicator.text = "+" + value;
-		Color x = m_textCurrencyScoreIndicator.gameObject.GetComponent<Renderer>().material.color;
-		m_textCurrencyScoreIndicator.gameObject.GetComponent<Renderer>().material.color = new Color(x.r, x.g, x.b, 1f);
+		Color color = m_textCurrencyScoreIndicator.gameObject.GetComponent<Renderer>().material.color;
+		m_textCurrencyScoreIndicator.gameObject.GetComponent<Renderer>().material.color = new Color(color.r, color.g, color.b, 1f);
 
 		LeanTween.alpha(m_textCurrencyScoreIndicator.gameObject, 0, 0.4f);
 
@@ -850,18 +850,18 @@ public class SCharacter : MonoBehaviour
 					scriptObstacle.FlyLeft();
 
 					int i = 0;
-					foreach(CharacterSkin z in SCharacter.instance.m_listCharacterSkins)
+					foreach(CharacterSkin skin in SCharacter.instance.m_listCharacterSkins)
 					{
 						// Unlocks the first skin that is not price-based and not yet unlocked. The
 						// return also skips the state change below, so the state stays MOVING from
 						// Score.
-						if(!z.isPriceBased && !Singleton<OGDatastore>.Instance.db.gameCharUnlocked[i])
+						if(!skin.isPriceBased && !Singleton<OGDatastore>.Instance.db.gameCharUnlocked[i])
 						{
 							Singleton<OGStats>.Instance.db.lastCharacterIndexRewarded = i;
 							Singleton<OGStats>.Instance.db.totalCharactersRewarded++;
 							Singleton<OGDatastore>.Instance.db.gameCharUnlocked[i] = true;
 							Singleton<OGDatastore>.Instance.SaveAllModelsToDisk();
-							Debug.LogError("Unlock " + z.name);
+							Debug.LogError("Unlock " + skin.name);
 							OG.Tech.OGAnalytics_Result_AfterRewardedCharacter(i);
 							return;
 						}
